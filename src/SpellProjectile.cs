@@ -1,0 +1,52 @@
+using PelriVio.USK.Scripts;
+using Photon.Pun;
+using UnityEngine;
+
+//Fireball bullet script, destroys and creates explosiion after range past a certain range
+//Also does damage
+public class SpellProjectile : MonoBehaviour
+{
+    public float speed;
+    public float damage;
+    public float knockbackDistance; 
+    public float range;
+    Vector3 startLocation;
+    public GameObject explosion;
+
+    // Start is called before the first frame update
+    void Start()
+    {
+        startLocation = transform.position;
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+        // Moves along its own forward axis. Range is the straight-line distance from the position
+        // recorded in Start.
+        transform.position += transform.forward * speed * Time.deltaTime;
+        // Reaching range counts as expiry: the explosion is spawned over the network and the
+        // projectile removed.
+        if (Vector3.Distance(startLocation, transform.position) >= range)
+        {
+            PhotonNetwork.Instantiate(explosion.name, transform.position, transform.rotation);
+            PhotonNetwork.Destroy(gameObject);
+        }
+        
+    }
+
+    //Damages
+    public void OnCollisionEnter(Collision collision)
+    {
+        // Any collision ends the projectile, and damage applies only when a BodyPartCollider was
+        // hit. Health is reduced on the hp component that body part points to.
+        BodyPartCollider hit = collision.collider.gameObject.GetComponent<BodyPartCollider>();
+        if (hit)
+        {
+            hit.hp.health -= damage;
+            Debug.Log(hit.hp.health);
+        }
+        PhotonNetwork.Instantiate(explosion.name, transform.position, transform.rotation);
+        PhotonNetwork.Destroy(gameObject);
+    }
+}
