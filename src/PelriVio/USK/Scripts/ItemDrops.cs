@@ -1,9 +1,10 @@
+using Photon.Pun;
 using UnityEngine;
 
 namespace PelriVio.USK.Scripts
 {
     /// <summary>
-    /// Picks a random index that goes unused, so nothing is spawned.
+    /// Drops one of its prefabs, picked at random, at its own place over the network.
     /// </summary>
     public class ItemDrops : MonoBehaviour
     {
@@ -12,6 +13,7 @@ namespace PelriVio.USK.Scripts
         void Start()
         {
             int randomItem = Random.Range(0, prefabsToDrop.Length);
+            PhotonNetwork.Instantiate(prefabsToDrop[randomItem].name, transform.position, transform.rotation);
         }
         void Update()
         {

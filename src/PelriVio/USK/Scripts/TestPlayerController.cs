@@ -68,6 +68,7 @@ namespace PelriVio.USK.Scripts
             inv = GetComponent<TestInventory>();
             rb = GetComponent<Rigidbody>();
             anim = GetComponent<Animator>();
+            playerSelect = FindObjectOfType<PlayerSelection>();
             auraCam = GetComponentInChildren<AuraCamera>();
 
             Cursor.lockState = CursorLockMode.Locked;
@@ -269,11 +270,24 @@ namespace PelriVio.USK.Scripts
             }
         }
         /// <summary>
-        /// Clears the gathering flag after the node's gather time even if E is still held.
+        /// After the node's gather time, gives its amount to the inventory by the node's type and
+        /// clears the gathering flag, even if E is still held.
         /// </summary>
         public IEnumerator ResourceGathering()
         {
             yield return new WaitForSeconds(gatherNode.timeToGather);
+            switch (gatherNode.nodeType)
+            {
+                case (ResourceNode.resourceTypes.metal):
+                    inv.GatherMetal(gatherNode.amountToGive);
+                    break;
+                case (ResourceNode.resourceTypes.wood):
+                    inv.GatherWood(gatherNode.amountToGive);
+                    break;
+                case (ResourceNode.resourceTypes.stone):
+                    inv.GatherStone(gatherNode.amountToGive);
+                    break;
+            }
             anim.SetBool("isGathering", false);
         }
         public void UpdateWave()
