@@ -150,7 +150,7 @@ public static class Program
         pc.extraController = wc.extraController = false;
         pc.jumpHeight = 300;
         pc.hp = health;
-        pc.soundBubble = p.AddComponent<SphereCollider>();
+        pc.soundBubble = Child<SphereCollider>(p, "SoundSphere", Vector3.zero);
         pc.soundBubble.isTrigger = true;
 
         pc.tpsCam = Child<Camera>(p, "ThirdPersonCamera", new Vector3(0, 1.5f, -2));

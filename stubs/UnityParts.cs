@@ -46,7 +46,7 @@ namespace UnityEngine
 
         /// <summary>
         /// Pairs that overlap now but did not on the step before get OnTriggerEnter when either is
-        /// a trigger, else OnCollisionEnter, on both objects.
+        /// a trigger, else OnCollisionEnter, on both sides; colliders of one Rigidbody never pair.
         /// </summary>
         internal static void Step()
         {
@@ -57,7 +57,9 @@ namespace UnityEngine
                 for (int j = i + 1; j < all.Count; j++)
                 {
                     Collider a = all[i], b = all[j];
-                    if (a.gameObject == b.gameObject || Vector3.Distance(a.transform.position, b.transform.position) > a.Radius + b.Radius)
+                    Rigidbody body = a.GetComponentInParent<Rigidbody>();
+                    if (a.gameObject == b.gameObject || (body && body == b.GetComponentInParent<Rigidbody>())
+                        || Vector3.Distance(a.transform.position, b.transform.position) > a.Radius + b.Radius)
                     {
                         continue;
                     }
@@ -66,19 +68,26 @@ namespace UnityEngine
                     {
                         continue;
                     }
-                    if (a.isTrigger || b.isTrigger)
-                    {
-                        Host.Send(a.gameObject, "OnTriggerEnter", b);
-                        Host.Send(b.gameObject, "OnTriggerEnter", a);
-                    }
-                    else
-                    {
-                        Host.Send(a.gameObject, "OnCollisionEnter", new Collision { collider = b });
-                        Host.Send(b.gameObject, "OnCollisionEnter", new Collision { collider = a });
-                    }
+                    bool trigger = a.isTrigger || b.isTrigger;
+                    Tell(a, trigger ? b : new Collision { collider = b }, trigger);
+                    Tell(b, trigger ? a : new Collision { collider = a }, trigger);
                 }
             }
             touching = now;
+        }
+
+        /// <summary>
+        /// The message goes to the collider's object and to the object of the Rigidbody it belongs to.
+        /// </summary>
+        static void Tell(Collider self, object other, bool trigger)
+        {
+            string message = trigger ? "OnTriggerEnter" : "OnCollisionEnter";
+            Host.Send(self.gameObject, message, other);
+            Rigidbody body = self.GetComponentInParent<Rigidbody>();
+            if (body && body.gameObject != self.gameObject)
+            {
+                Host.Send(body.gameObject, message, other);
+            }
         }
 
         /// <summary>
