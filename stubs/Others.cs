@@ -7,7 +7,7 @@ namespace EVP
 {
     public class VehicleController : MonoBehaviour
     {
-        public float maxSteerAngle = 30;
+        public float maxSteerAngle;
         public float steerInput;
     }
 }
