@@ -512,7 +512,7 @@ namespace UnityEngine
 
         static List<MonoBehaviour> Behaviours()
         {
-            return objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<MonoBehaviour>().Where(b => b.enabled).ToList();
+            return Object.FindObjectsOfType<MonoBehaviour>().Where(b => b.enabled).ToList();
         }
 
         /// <summary>

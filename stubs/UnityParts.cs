@@ -41,7 +41,7 @@ namespace UnityEngine
 
         static List<Collider> Colliders()
         {
-            return Host.objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<Collider>().Where(c => c.enabled).ToList();
+            return Object.FindObjectsOfType<Collider>().Where(c => c.enabled).ToList();
         }
 
         /// <summary>
