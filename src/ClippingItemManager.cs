@@ -27,7 +27,8 @@ public class ClippingItemManager : MonoBehaviour
         }
 
 
-        // SpawnItems runs only on the master client, once for each client whose Start sends this.
+        // SpawnItems runs only on the master client; the first request spawns the items and later
+        // clients' requests find worldSpawned set.
         photonView.RPC("SpawnItems", RpcTarget.MasterClient);
 
     }
@@ -46,6 +47,10 @@ public class ClippingItemManager : MonoBehaviour
     [PunRPC]
     public void SpawnItems()
     {
+        if (worldSpawned)
+        {
+            return;
+        }
         worldSpawned = true;
 
         foreach (GameObject g in itemsToSpawn)

@@ -25,9 +25,9 @@ public class SpellProjectile : MonoBehaviour
         // Moves along its own forward axis. Range is the straight-line distance from the position
         // recorded in Start.
         transform.position += transform.forward * speed * Time.deltaTime;
-        // Reaching range counts as expiry: the explosion is spawned over the network and the
-        // projectile removed.
-        if (Vector3.Distance(startLocation, transform.position) >= range)
+        // Reaching range counts as expiry: the owner's copy spawns the explosion over the network
+        // and removes the projectile.
+        if (Vector3.Distance(startLocation, transform.position) >= range && GetComponent<PhotonView>().IsMine)
         {
             PhotonNetwork.Instantiate(explosion.name, transform.position, transform.rotation);
             PhotonNetwork.Destroy(gameObject);
@@ -39,14 +39,18 @@ public class SpellProjectile : MonoBehaviour
     public void OnCollisionEnter(Collision collision)
     {
         // Any collision ends the projectile, and damage applies only when a BodyPartCollider was
-        // hit. Health is reduced on the hp component that body part points to.
+        // hit. Health is reduced on the hp component that body part points to, on each client's
+        // copy; only the owner's copy spawns the explosion and removes the projectile.
         BodyPartCollider hit = collision.collider.gameObject.GetComponent<BodyPartCollider>();
         if (hit)
         {
             hit.hp.health -= damage;
             Debug.Log(hit.hp.health);
         }
-        PhotonNetwork.Instantiate(explosion.name, transform.position, transform.rotation);
-        PhotonNetwork.Destroy(gameObject);
+        if (GetComponent<PhotonView>().IsMine)
+        {
+            PhotonNetwork.Instantiate(explosion.name, transform.position, transform.rotation);
+            PhotonNetwork.Destroy(gameObject);
+        }
     }
 }

@@ -34,6 +34,10 @@ public class VaultDoor : MonoBehaviourPun
         if (player == null)
         {
             player = GameObject.FindGameObjectWithTag("Player");
+            if (player == null)
+            {
+                return;
+            }
         }
         playerDistance = (player.transform.position - transform.position).magnitude;
         if (playerDistance < 3)

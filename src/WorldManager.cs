@@ -88,7 +88,7 @@ public class WorldManager : MonoBehaviour
         while(timePassed < maxTime)
         {
             timePassed += Time.deltaTime;
-            yield return new WaitForSeconds(Time.deltaTime);
+            yield return null;
         }
     }
 
@@ -118,8 +118,9 @@ public class WorldManager : MonoBehaviour
     public void CompareWavesToEvent(int waveNumber)
     {
         // Fires only when the wave equals the required number exactly, so the event starts on that
-        // single wave.
-        if (waveNumber == worldEvent.wavesRequired[selectedEvent])
+        // single wave. Only the master client starts its event; the enemies are network objects,
+        // so every client shares that one event.
+        if (waveNumber == worldEvent.wavesRequired[selectedEvent] && PhotonNetwork.IsMasterClient)
         {
             StartEvent();
         }

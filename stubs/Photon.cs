@@ -214,6 +214,7 @@ namespace Photon.Pun
             IsConnected = false;
             CurrentRoom = null;
             NickName = "";
+            LocalPlayer.ActorNumber = 1;
             lastViewId = 0;
             PhotonServerSettings = new ServerSettings();
         }

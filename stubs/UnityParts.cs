@@ -47,6 +47,7 @@ namespace UnityEngine
         /// <summary>
         /// Pairs that overlap now but did not on the step before get OnTriggerEnter when either is
         /// a trigger, else OnCollisionEnter, on both sides; colliders of one Rigidbody never pair.
+        /// Trigger pairs that stop overlapping, both colliders still there, get OnTriggerExit.
         /// </summary>
         internal static void Step()
         {
@@ -69,8 +70,17 @@ namespace UnityEngine
                         continue;
                     }
                     bool trigger = a.isTrigger || b.isTrigger;
-                    Tell(a, trigger ? b : new Collision { collider = b }, trigger);
-                    Tell(b, trigger ? a : new Collision { collider = a }, trigger);
+                    string message = trigger ? "OnTriggerEnter" : "OnCollisionEnter";
+                    Tell(a, trigger ? b : new Collision { collider = b }, message);
+                    Tell(b, trigger ? a : new Collision { collider = a }, message);
+                }
+            }
+            foreach ((Collider a, Collider b) in touching)
+            {
+                if (!now.Contains((a, b)) && (a.isTrigger || b.isTrigger) && all.Contains(a) && all.Contains(b))
+                {
+                    Tell(a, b, "OnTriggerExit");
+                    Tell(b, a, "OnTriggerExit");
                 }
             }
             touching = now;
@@ -79,9 +89,8 @@ namespace UnityEngine
         /// <summary>
         /// The message goes to the collider's object and to the object of the Rigidbody it belongs to.
         /// </summary>
-        static void Tell(Collider self, object other, bool trigger)
+        static void Tell(Collider self, object other, string message)
         {
-            string message = trigger ? "OnTriggerEnter" : "OnCollisionEnter";
             Host.Send(self.gameObject, message, other);
             Rigidbody body = self.GetComponentInParent<Rigidbody>();
             if (body && body.gameObject != self.gameObject)

@@ -94,4 +94,13 @@ public class LevelTests : GameTest
         KillWave();
         Assert.Equal(2, Count("Brute(Clone)"));
     }
+
+    [Fact]
+    public void WorldEvent_OnlyTheMasterClientStartsIt()
+    {
+        EnterLevel();
+        PhotonNetwork.LocalPlayer.ActorNumber = 2;
+        KillWave();
+        Assert.Equal(0, Count("Brute(Clone)"));
+    }
 }

@@ -138,6 +138,13 @@ public class PlayerTests : GameTest
         Input.Release(KeyCode.E);
         Host.Frame();
         Assert.True(p.weaponHolder.activeSelf);
+
+        // Away from the node E no longer gathers.
+        p.transform.position = new Vector3(10, 0, 0);
+        Host.Frame();
+        Tap(KeyCode.E);
+        Assert.False(p.anim.GetBool("isGathering"));
+        Assert.True(p.weaponHolder.activeSelf);
     }
 
     [Theory]

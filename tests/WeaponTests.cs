@@ -1,5 +1,7 @@
 using System.Linq;
 using PelriVio.USK.Scripts;
+using Photon.Pun;
+using Photon.Realtime;
 using UnityEngine;
 using Xunit;
 using static PelriVio.USK.Scripts.TestWeaponController;
@@ -27,6 +29,7 @@ public class WeaponTests : GameTest
     {
         SpellProjectile spell = new GameObject("Fireball").AddComponent<SpellProjectile>();
         spell.gameObject.AddComponent<SphereCollider>();
+        spell.gameObject.AddComponent<PhotonView>();
         spell.speed = 10;
         spell.range = 5;
         spell.damage = 30;
@@ -46,12 +49,14 @@ public class WeaponTests : GameTest
         TestWeaponController w = Armed(KeyCode.Alpha2);
         AssertStats(w, 10, 0.1f, AttackStyle.Auto, 30, "30 / 60");
         Assert.True(w.rifleObject.activeSelf);
+        Assert.Same(w.rifleShot, w.GetComponent<AudioSource>().clip);
         w.ammoInClip = 7;
 
         Tap(KeyCode.Alpha1);
         AssertStats(w, 5, 0.25f, AttackStyle.Single, 12, "12 / 24");
         Assert.True(w.pistolObject.activeSelf);
         Assert.False(w.rifleObject.activeSelf);
+        Assert.Same(w.pistolShot, w.GetComponent<AudioSource>().clip);
 
         Tap(KeyCode.Alpha2);
         AssertStats(w, 10, 0.1f, AttackStyle.Auto, 30, "7 / 60");
@@ -134,6 +139,25 @@ public class WeaponTests : GameTest
     }
 
     [Fact]
+    public void Reload_ASwitchDuringTheWaitCancelsItAndAPickupAddsToTheReserveLeft()
+    {
+        TestWeaponController w = Armed(KeyCode.Alpha2);
+        w.ammoInClip = 20;
+        Tap(KeyCode.R);
+        Tap(KeyCode.Alpha1);
+        w.ammoInClip = 5;
+        Host.Frames(11, 0.1f);
+        Assert.Equal((5, 24), (w.ammoInClip, w.ammoReserve));
+
+        Tap(KeyCode.Alpha2);
+        Tap(KeyCode.R);
+        Host.Frames(11, 0.1f);
+        Pickup(ItemPickUp.ammoTypeList.rifleAmmo, 5, 5);
+        Host.Frame();
+        Assert.Equal((30, 55), (w.ammoInClip, w.ammoReserve));
+    }
+
+    [Fact]
     public void Ammo_APickupAddsToItsWeaponsReserveAndGoesAndEFillsTheReserve()
     {
         TestWeaponController w = Armed(KeyCode.Alpha2);
@@ -190,5 +214,19 @@ public class WeaponTests : GameTest
         Assert.Equal(70, zombie.health);
         Assert.False(spell);
         Assert.Equal(1, Count("Explosion(Clone)"));
+    }
+
+    [Fact]
+    public void Spell_ACopyOwnedByAnotherClientLeavesTheExplosionToItsOwner()
+    {
+        TestHealth zombie = Zombie(new Vector3(0, -1.5f, 2)).GetComponent<TestHealth>();
+        SpellProjectile hitting = Spell();
+        SpellProjectile flying = Spell();
+        flying.transform.position = new Vector3(10, 0, 0);
+        hitting.GetComponent<PhotonView>().Owner = flying.GetComponent<PhotonView>().Owner = new Player(2);
+        Host.Frames(5, 0.1f);
+        Assert.Equal(70, zombie.health);
+        Assert.True(hitting && flying);
+        Assert.Equal(0, Count("Explosion(Clone)"));
     }
 }

@@ -55,28 +55,44 @@ public class WorldTests : GameTest
         Assert.Equal(1, Count("AlarmBox(Clone)"));
     }
 
-    [Fact]
-    public void Clipping_TheSpawnedManagerPutsEachItemAtItsOwnLocationUntilTheyRunOut()
+    /// <summary>
+    /// A clipping manager prefab with this many items, these spawn spots and the spawner, run.
+    /// </summary>
+    static void ClippingWorld(int items, Vector3[] spots)
     {
         GameObject manager = Prefab("ClipManager");
         manager.AddComponent<PhotonView>();
-        manager.AddComponent<ClippingItemManager>().itemsToSpawn = Enumerable.Range(0, 3).Select(i =>
+        manager.AddComponent<ClippingItemManager>().itemsToSpawn = Enumerable.Range(0, items).Select(i =>
         {
             GameObject item = Prefab("Item" + i);
             item.AddComponent<ClippingItem>().realMaterial = new Material();
             return item;
         }).ToArray();
-        Vector3[] spots = { new Vector3(0, 0, 5), new Vector3(5, 0, 0) };
         foreach (Vector3 spot in spots)
         {
             new GameObject("Spot").AddComponent<ClipSpawnLocation>().transform.position = spot;
         }
         new GameObject("ClipSpawner").AddComponent<ClippingManagerSpawner>().clippingManager = manager;
         Host.Frames(2);
+    }
+
+    [Fact]
+    public void Clipping_TheSpawnedManagerPutsEachItemAtItsOwnLocationUntilTheyRunOut()
+    {
+        Vector3[] spots = { new Vector3(0, 0, 5), new Vector3(5, 0, 0) };
+        ClippingWorld(3, spots);
 
         Assert.Equal(0, Count("ClipSpawner"));
         Assert.Equal(1, Count("ClipManager(Clone)"));
         Assert.Equal(spots, Object.FindObjectsOfType<ClippingItem>().Select(i => i.transform.position).OrderBy(p => p.x));
+    }
+
+    [Fact]
+    public void Clipping_ALaterClientsRequestSpawnsNoSecondSet()
+    {
+        ClippingWorld(1, new[] { new Vector3(0, 0, 5), new Vector3(5, 0, 0) });
+        Object.FindObjectOfType<ClippingItemManager>().GetComponent<PhotonView>().RPC("SpawnItems", RpcTarget.MasterClient);
+        Assert.Single(Object.FindObjectsOfType<ClippingItem>());
     }
 
     [Fact]

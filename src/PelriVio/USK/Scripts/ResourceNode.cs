@@ -28,9 +28,16 @@ namespace PelriVio.USK.Scripts
             {
                 player.nearGatherNode = true;
                 player.gatherNode = this;
-                // The amount is rolled again every time a player enters, inclusive of maxAmount;
-                // nothing clears the player's flag when they leave.
+                // The amount is rolled again every time a player enters, inclusive of maxAmount.
                 amountToGive = Random.Range(minAmount, maxAmount + 1);
+            }
+        }
+        public void OnTriggerExit(Collider other)
+        {
+            TestPlayerController player = other.GetComponent<TestPlayerController>();
+            if (player)
+            {
+                player.nearGatherNode = false;
             }
         }
     }

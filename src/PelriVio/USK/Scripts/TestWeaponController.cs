@@ -285,9 +285,15 @@ namespace PelriVio.USK.Scripts
                         }
                         break;
                 }
+                WeaponList reloadingWeapon = weaponEquipped;
                 yield return new WaitForSeconds(reloadTime);
                 isReloading = false;
                 anim.SetBool("isReloading", false);
+                // A weapon switch during the wait cancels the refill.
+                if (weaponEquipped != reloadingWeapon)
+                {
+                    yield break;
+                }
                 int ammoNeeded = maxClip - ammoInClip;
                 // Example: clip 20 of 30 needs 10; a reserve of 25 leaves 15 and a full clip,
                 // while a reserve of 4 makes the clip 24 and the reserve 0.
@@ -300,6 +306,15 @@ namespace PelriVio.USK.Scripts
                 {
                     ammoInClip = ammoInClip + ammoReserve;
                     ammoReserve = 0;
+                }
+                // The held weapon's stored reserve follows, so a pickup adds to what is left.
+                if (weaponEquipped == WeaponList.pistol)
+                {
+                    pistolReserve = ammoReserve;
+                }
+                else
+                {
+                    rifleReserve = ammoReserve;
                 }
                 ui.UpdateAmmo(ammoInClip, ammoReserve);
                 yield break;
@@ -366,15 +381,20 @@ namespace PelriVio.USK.Scripts
         public void SetRifleState(bool state)
         {
             rifleObject.SetActive(state);
-            // Every call, including a hide, sets the rifle sound, so the last state RPC received
-            // decides which shot clip plays.
-            audSource.clip = rifleShot;
+            // Only showing a weapon sets its shot clip, so hiding the other one keeps it.
+            if (state)
+            {
+                audSource.clip = rifleShot;
+            }
         }
         [PunRPC]
         public void SetPistolState(bool state)
         {
             pistolObject.SetActive(state);
-            audSource.clip = pistolShot;
+            if (state)
+            {
+                audSource.clip = pistolShot;
+            }
         }
         [PunRPC]
         public void PlayWeaponAudio()
