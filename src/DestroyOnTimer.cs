@@ -8,8 +8,8 @@ public class DestroyOnTimer : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        // Invoke finds the method by name, so renaming DestrpyObject breaks this call.
-        Invoke("DestrpyObject", timeToDestroy);
+        // Invoke finds the method by name, so renaming DestroyObject breaks this call.
+        Invoke("DestroyObject", timeToDestroy);
     }
 
     // Update is called once per frame
@@ -18,7 +18,7 @@ public class DestroyOnTimer : MonoBehaviour
         
     }
 
-    void DestrpyObject()
+    void DestroyObject()
     {
         PhotonNetwork.Destroy(this.gameObject);
     }
