@@ -41,7 +41,7 @@ namespace CalviTor.Patch.Core.Compressing
             string[] files = Directory.GetFiles(path);
             // Files the filter rejects are skipped, but folders are still walked, so the filter
             // sees full paths from every depth.
-            if (filesFilter != null) files = filesFilter != null ? files.Where(filesFilter).ToArray() : files;
+            if (filesFilter != null) files = files.Where(filesFilter).ToArray();
 
             foreach (string filename in files)
             {
