@@ -67,9 +67,8 @@ public class ClippingItemManager : MonoBehaviour
 
             // PhotonNetwork.Instantiate loads by prefab name, so each entry must be a prefab PUN
             // can find by that name.
-            GameObject tempItem = PhotonNetwork.Instantiate(g.name, itemLocations[itemNumber].position, itemLocations[itemNumber].rotation, 0);
+            PhotonNetwork.Instantiate(g.name, itemLocations[itemNumber].position, itemLocations[itemNumber].rotation, 0);
 
-            tempItem.GetComponent<ClippingItem>();
             // Removing the used location keeps two items from sharing one point.
             itemLocations.RemoveAt(itemNumber);
         }
