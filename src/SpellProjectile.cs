@@ -2,7 +2,7 @@ using PelriVio.USK.Scripts;
 using Photon.Pun;
 using UnityEngine;
 
-//Fireball bullet script, destroys and creates explosiion after range past a certain range
+//Fireball bullet script, destroys and creates explosion after range past a certain range
 //Also does damage
 public class SpellProjectile : MonoBehaviour
 {
