@@ -55,10 +55,11 @@ namespace UnityEngine
             var now = new HashSet<(Collider, Collider)>();
             for (int i = 0; i < all.Count; i++)
             {
+                Collider a = all[i];
+                Rigidbody body = a.GetComponentInParent<Rigidbody>();
                 for (int j = i + 1; j < all.Count; j++)
                 {
-                    Collider a = all[i], b = all[j];
-                    Rigidbody body = a.GetComponentInParent<Rigidbody>();
+                    Collider b = all[j];
                     if (a.gameObject == b.gameObject || (body && body == b.GetComponentInParent<Rigidbody>())
                         || Vector3.Distance(a.transform.position, b.transform.position) > a.Radius + b.Radius)
                     {
